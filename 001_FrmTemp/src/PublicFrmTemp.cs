@@ -196,7 +196,7 @@ namespace FrmTemp
             //窗体标题
             cName = ctl.Name;
             ctValue = GetWordTextByFormControlName(formCtlName, cName, language, listWordLangMapping, rhdb15);
-            ctl.Text = string.IsNullOrEmpty(ctValue) ? ctl.Text : ctValue;
+            ctl.Text = string.IsNullOrEmpty(ctValue) ? ctl.Text : ctValue.Replace("\\r\\n", "\r\n");
 
             //泛型大类           
             foreach (Control item in ctl.Controls)
