@@ -52,63 +52,20 @@ namespace SystemSettings
         private string lblClearDateText = string.Empty;
 
         /// <summary>
-        /// Order matters. Settings go into Mtd first, and Redis must be ready before
-        /// SetFormLanguage. lblDate's text is saved after translation but before ClearDateBind,
-        /// because that binding raises SelectedIndexChanged.
+        /// lblDate's text is saved after translation but before ClearDateBind, because that
+        /// binding raises SelectedIndexChanged.
         /// </summary>
         private void DBDataClear_Load(object sender, EventArgs e)
         {
-            try
+            LoadForm(() =>
             {
-                // An empty config keeps the current Mtd values. A non-empty one must hold all five
-                // keys, or the indexer throws and the error is logged.
-                if (_systemConfig.Count > 0)
-                {
-                    Mtd.ConnString = _systemConfig["connstring"];
-                    Mtd.DBIP = _systemConfig["DBIP"];
-                    Mtd.Language = _systemConfig["Language"];
-                    Mtd.RedisConns = _systemConfig["RedisConns"];
-                    Mtd.RedisIP = _systemConfig["RedisIP"];
-                }
-                // Returns with the form open but the grid and month list unbound.
-                if (string.IsNullOrEmpty(Mtd.RedisConns))
-                {
-                    MessageBox.Show("获取不到Redis连接地址，无法进行Redis连接");
-                    return;
-                }
-
-                // The Redis server, rhdb15 and the word mapping are built only when absent, then
-                // reused by later forms.
-                if (Mtd.rdServer == null)
-                    Mtd.rdServer = CreateRedisServer(Mtd.RedisConns, Mtd.RedisIP);
-
-                if (Mtd.rhdb15 == null)
-                {
-                    Mtd.rhdb15 = GetRedisDB15(Mtd.rdServer);
-                }
-
-                if (Mtd.listWordLangMapping.Count <= 0)
-                    Mtd.listWordLangMapping = LoadFormWordMapping(Mtd.AssemblyDirectory);
-
-                SetFormLanguage(this, Mtd.Language, Mtd.listWordLangMapping, Mtd.rhdb15);
                 //赋值Lable原始信息
                 lblClearDateText = lblDate.Text;
                 //绑定清理月份下拉框
                 ClearDateBind();
                 //绑定数据库列表
                 dgvClearDataBaseBind();
-            }
-            catch (StackExchange.Redis.RedisException)
-            {
-                // Setting DialogResult closes the form when it was opened with ShowDialog.
-                MessageBox.Show("Redis服务连接异常");
-                DialogResult = DialogResult.Cancel;
-            }
-            catch (Exception ex)
-            {
-                Log.GetIns().WriteErrorLog(ex, Log.LogType.ALL);
-                MessageBox.Show(ex.Message);
-            }
+            });
         }
 
         /// <summary>
@@ -193,7 +150,7 @@ namespace SystemSettings
                     return;
                 }
                 //获取选择要备份的数据库列表
-                ArrayList DataBaseNameList = GetDataBaseBackupList();
+                ArrayList DataBaseNameList = GetDataBaseBackupList(dgvClearDataBase);
                 if (DataBaseNameList.Count == 0)
                 {
                     msg = GetFrmMappingCtrlName("W0895","请选择待清理数据库"); //请选择待清理数据库
@@ -302,43 +259,6 @@ namespace SystemSettings
                 throw;
             }
         }
-        //判断查询数据库IP是否本机
-        private bool isLocalSer(string DBIP)
-        {
-            bool isLocalMachine = false;
-            try
-            {
-                if (DBIP.Contains("127.0.0.1")) { isLocalMachine = true; }
-                else isLocalMachine = false;
-            }
-            catch
-            {
-                throw;
-            }
-
-            return isLocalMachine;
-        }
-        //获取待备份的数据库列表
-        private ArrayList GetDataBaseBackupList()
-        {
-            try
-            {
-                ArrayList list = new ArrayList();
-                foreach (DataGridViewRow row in dgvClearDataBase.Rows)
-                {
-                    // Rows never ticked hold null; a ticked cell's value parses as True.
-                    if (row.Cells["chkChoose"].Value != null && Convert.ToBoolean(row.Cells["chkChoose"].Value.ToString()))
-                    {
-                        list.Add(row.Cells["DBName"].Value.ToString());
-                    }
-                }
-                return list;
-            }
-            catch
-            {
-                throw;
-            }
-        }
 
         //数据库清理操作
         private bool DataBaseClear(ArrayList DataBaseNameList)
@@ -385,25 +305,6 @@ namespace SystemSettings
 
                 return false;
             }
-        }
-
-        //获取对应操作系统下的路径
-        private string GetFilePath(string filePath)
-        {
-            string str = filePath;
-            try
-            {
-                if (!System.IO.Directory.Exists(str))
-                    System.IO.Directory.CreateDirectory(str);
-
-                if (str[str.Length - 1] != System.IO.Path.DirectorySeparatorChar)
-                    str = str + System.IO.Path.DirectorySeparatorChar;
-            }
-            catch
-            {
-                throw;
-            }
-            return str;
         }
         #endregion
 

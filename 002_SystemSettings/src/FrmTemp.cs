@@ -1,5 +1,7 @@
+using FilesOperation;
 using FrmTemp;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -71,6 +73,117 @@ namespace SystemSettings
                 return msg;
 
             return string.IsNullOrEmpty(Mtd.GetWordByCode(wordCode)) ? msg : Mtd.GetWordByCode(wordCode);
+        }
+
+        /// <summary>
+        /// Order matters. Settings go into Mtd first, and Redis must be ready before
+        /// SetFormLanguage; bind fills the form after translation.
+        /// </summary>
+        protected void LoadForm(Action bind)
+        {
+            try
+            {
+                // An empty config keeps the current Mtd values. A non-empty one must hold all five
+                // keys, or the indexer throws and the error is logged.
+                if (_systemConfig.Count > 0)
+                {
+                    Mtd.ConnString = _systemConfig["connstring"];
+                    Mtd.DBIP = _systemConfig["DBIP"];
+                    Mtd.Language = _systemConfig["Language"];
+                    Mtd.RedisConns = _systemConfig["RedisConns"];
+                    Mtd.RedisIP = _systemConfig["RedisIP"];
+                }
+                // Returns with the form open but the grid and month list unbound.
+                if (string.IsNullOrEmpty(Mtd.RedisConns))
+                {
+                    MessageBox.Show("获取不到Redis连接地址，无法进行Redis连接");
+                    return;
+                }
+
+                // The Redis server, rhdb15 and the word mapping are built only when absent, then
+                // reused by later forms.
+                if (Mtd.rdServer == null)
+                    Mtd.rdServer = CreateRedisServer(Mtd.RedisConns, Mtd.RedisIP);
+
+                if (Mtd.rhdb15 == null)
+                {
+                    Mtd.rhdb15 = GetRedisDB15(Mtd.rdServer);
+                }
+
+                if (Mtd.listWordLangMapping.Count <= 0)
+                    Mtd.listWordLangMapping = LoadFormWordMapping(Mtd.AssemblyDirectory);
+
+                SetFormLanguage(this, Mtd.Language, Mtd.listWordLangMapping, Mtd.rhdb15);
+                bind();
+            }
+            catch (StackExchange.Redis.RedisException)
+            {
+                // Setting DialogResult closes the form when it was opened with ShowDialog.
+                MessageBox.Show("Redis服务连接异常");
+                DialogResult = DialogResult.Cancel;
+            }
+            catch (Exception ex)
+            {
+                Log.GetIns().WriteErrorLog(ex, Log.LogType.ALL);
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+        //判断查询数据库IP是否本机
+        protected bool isLocalSer(string DBIP)
+        {
+            bool isLocalMachine = false;
+            try
+            {
+                if (DBIP.Contains("127.0.0.1")) { isLocalMachine = true; }
+                else isLocalMachine = false;
+            }
+            catch
+            {
+                throw;
+            }
+
+            return isLocalMachine;
+        }
+
+        //获取待备份的数据库列表
+        protected ArrayList GetDataBaseBackupList(DataGridView dgv)
+        {
+            try
+            {
+                ArrayList list = new ArrayList();
+                foreach (DataGridViewRow row in dgv.Rows)
+                {
+                    // Rows never ticked hold null; a ticked cell's value parses as True.
+                    if (row.Cells["chkChoose"].Value != null && Convert.ToBoolean(row.Cells["chkChoose"].Value.ToString()))
+                    {
+                        list.Add(row.Cells["DBName"].Value.ToString());
+                    }
+                }
+                return list;
+            }
+            catch
+            {
+                throw;
+            }
+        }
+        //获取对应操作系统下的路径
+        protected string GetFilePath(string filePath)
+        {
+            string str = filePath;
+            try
+            {
+                if (!System.IO.Directory.Exists(str))
+                    System.IO.Directory.CreateDirectory(str);
+
+                if (str[str.Length - 1] != System.IO.Path.DirectorySeparatorChar)
+                    str = str + System.IO.Path.DirectorySeparatorChar;
+            }
+            catch
+            {
+                throw;
+            }
+            return str;
         }
 
         protected override void Dispose(bool disposing)
