@@ -13,5 +13,5 @@ pids="$pids $!"
 trap 'kill $pids 2>/dev/null || true; rm -rf "$SQL_DATA"' EXIT
 for i in $(seq 50); do redis-cli -p "$REDIS_PORT" ping >/dev/null 2>&1 && (exec 3<>/dev/tcp/127.0.0.1/$SQL_PORT) 2>/dev/null && break; sleep 0.2; done
 grep -v '^#' stubs/redis/words.redis | redis-cli -p "$REDIS_PORT" >/dev/null
-runner=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48)
+runner=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net48
 xvfb-run -a mono "$runner/xunit.console.exe" tests/bin/Debug/net48/Tests.dll -noshadow "$@"

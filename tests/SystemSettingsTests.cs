@@ -1,10 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using ComponentParts;
 using SystemSettings;
 using SystemSettings.BLL;
 using SystemSettings.dbHelper;
@@ -118,6 +121,25 @@ namespace Tests
             Assert.Single(Backups("HRDB"));
             Assert.False(bm.DBRestore("HRDB", @"D:\missing.bak"));
             Assert.False(bm.DBFileClear(new ArrayList { "NoSuchDB" }));
+        }
+
+        [Fact]
+        public void HostComposesBothFormsWithItsOwnDictionaries()
+        {
+            CompositionContainer container = new CompositionContainer(new AssemblyCatalog(typeof(DBDataClear).Assembly));
+            Dictionary<string, string> systemConfig = TestEnv.SystemConfig(), loginUser = new Dictionary<string, string> { { "UserName", "host" } };
+            container.ComposeExportedValue("SystemConfig", systemConfig);
+            container.ComposeExportedValue("LoginUser", loginUser);
+            var forms = container.GetExports<IFormManageCompose, IDictionary<string, object>>().ToDictionary(e => (string)e.Metadata["name"], e => (SystemSettings.FrmTemp)e.Value);
+
+            Assert.IsType<DBDataClear>(forms["M050"]);
+            Assert.IsType<PCDataBackRestore>(forms["M045"]);
+            foreach (SystemSettings.FrmTemp form in forms.Values)
+            {
+                Assert.Same(systemConfig, form._systemConfig);
+                Assert.Same(loginUser, form._loginUser);
+                form.Dispose();
+            }
         }
     }
 }
