@@ -75,6 +75,13 @@ namespace Tests
         }
 
         [Fact]
+        public void CreateRedisServerRaisesARedisExceptionWhenRedisIsDown()
+        {
+            // The forms' load tells 'Redis服务连接异常' by this exception type.
+            Assert.ThrowsAny<StackExchange.Redis.RedisException>(() => new PublicFrmTemp().CreateRedisServer("127.0.0.1:1,connectTimeout=1000", "127.0.0.1"));
+        }
+
+        [Fact]
         public void DecryptTurnsTheSettingBackIntoItsText()
         {
             Assert.Equal("127.0.0.1:6379", new PublicFrmTemp().Decrypt("DECRYPT_KEY_PLACEHOLDER", "q+M7VUxWYigh/QoY6JxX1g=="));

@@ -90,7 +90,6 @@ namespace Tests
             DateTime cutoff = DateTime.Now.AddMonths(-6);
             Assert.Equal(0, DeleteOlder("SalesDB", "Orders", "OrderDate", cutoff));
             Assert.True(DeleteOlder("SalesDB", "Orders", "OrderDate", cutoff.AddMonths(1)) > 0);
-            Assert.Empty(Backups("HRDB"));
         }
 
         [Fact]

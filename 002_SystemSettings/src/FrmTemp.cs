@@ -167,6 +167,7 @@ namespace SystemSettings
                 throw;
             }
         }
+
         //获取对应操作系统下的路径
         protected string GetFilePath(string filePath)
         {

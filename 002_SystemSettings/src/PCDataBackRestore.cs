@@ -67,12 +67,7 @@ namespace SystemSettings
                 if (DataBaseNameList == null)
                     return;
                 string dir = GetFilePath(txtBackupPath.Text.Trim());
-                bool isSuc = true;
-                frmWaitingBox waitingBox = new frmWaitingBox((obj, args) =>
-                {
-                    isSuc = bm.DBBackup(DataBaseNameList, dir);
-                });
-                ShowResult(isSuc);
+                RunWaiting(() => bm.DBBackup(DataBaseNameList, dir));
             }
             catch (Exception ex)
             {
@@ -99,12 +94,7 @@ namespace SystemSettings
                 string msg = GetFrmMappingCtrlName("W0899", "数据库还原将覆盖现有数据，是否确定还原?");
                 if (MessageBox.Show(msg, "Message", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                     return;
-                bool isSuc = true;
-                frmWaitingBox waitingBox = new frmWaitingBox((obj, args) =>
-                {
-                    isSuc = bm.DBRestore(DataBaseNameList[0].ToString(), file);
-                });
-                ShowResult(isSuc);
+                RunWaiting(() => bm.DBRestore(DataBaseNameList[0].ToString(), file));
             }
             catch (Exception ex)
             {
@@ -131,8 +121,16 @@ namespace SystemSettings
             return list;
         }
 
-        private void ShowResult(bool isSuc)
+        /// <summary>
+        /// 在等待框中执行（后台线程，不可操作控件），然后提示结果
+        /// </summary>
+        private void RunWaiting(Func<bool> work)
         {
+            bool isSuc = true;
+            frmWaitingBox waitingBox = new frmWaitingBox((obj, args) =>
+            {
+                isSuc = work();
+            });
             MessageBox.Show(isSuc ? GetFrmMappingCtrlName("M025", "执行成功") : GetFrmMappingCtrlName("W0172", "执行失败"));
         }
 
