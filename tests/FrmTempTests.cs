@@ -12,7 +12,7 @@ namespace Tests
     public class FrmTempTests
     {
         /// <summary>
-        /// A small form as the program's forms are: designer fields, a context menu and a status strip.
+        /// A small form as the program's forms are: designer fields, a context menu with a separator and a status strip.
         /// </summary>
         class SampleForm : PublicFrmTemp
         {
@@ -30,7 +30,7 @@ namespace Tests
             {
                 Name = "SampleForm";
                 dgv.Columns.Add("colCode", "编号");
-                cms.Items.AddRange(new ToolStripItem[] { tsmAdd, tsmDel });
+                cms.Items.AddRange(new ToolStripItem[] { tsmAdd, new ToolStripSeparator(), tsmDel });
                 ss.Items.Add(tslState);
                 Controls.AddRange(new Control[] { lblName, lblPlain, btnOk, dgv, ss });
             }
@@ -112,12 +112,12 @@ namespace Tests
             log.AddOpLogs += (list, op) => entries.Add(Tuple.Create(op, new List<OperationLogModel>(list)));
 
             log.AddtOperationLog(
-                Table(new object[] { "1", "pen", "2.50" }, new object[] { "2", "ink", "3" }, new object[] { "3", "cap", "1" }),
-                Table(new object[] { "1", "pencil", "3" }, new object[] { "2", "ink", "" }, new object[] { "3", "cap", "1" }),
+                Table(new object[] { "1", "pen", "2.50" }, new object[] { "2", "ink", "3" }, new object[] { "3", "cap", "1" }, new object[] { "4", "nib", "1.24" }),
+                Table(new object[] { "1", "pencil", "3" }, new object[] { "2", "ink", "" }, new object[] { "3", "cap", "1" }, new object[] { "4", "nib", "1.25" }),
                 dgv, "M001", "Code");
 
             // A row with no change still raises its W1231 entry, with no fields.
-            Assert.Equal(3, entries.Count);
+            Assert.Equal(4, entries.Count);
             OperationLogModel op1 = entries[0].Item1;
             Assert.Equal(new[] { "W1231", "alice", "M001", "1" }, new[] { op1.OperatingType, op1.Operator, op1.OperatingForm, op1.OperatingObject });
             // The object's column first, then each changed editable field, named by its word code or
@@ -125,6 +125,7 @@ namespace Tests
             Assert.Equal(new[] { "Code::1", "W0001:pen:pencil", "价格:2.5:3" }, Fields(entries[0].Item2));
             Assert.Equal(new[] { "Code::2", "价格:3:0" }, Fields(entries[1].Item2));
             Assert.Empty(entries[2].Item2);
+            Assert.Equal(new[] { "Code::4", "价格:1.24:1.25" }, Fields(entries[3].Item2));
 
             entries.Clear();
             log.AddtOperationLog(Table(new object[] { "1", "pen", "2" }, new object[] { "9'", "ink", "1" }), Table(new object[] { "1", "pen", "2" }), dgv, "M001", "Code");

@@ -44,6 +44,7 @@ namespace Tests
         [Fact]
         public void LauncherShowsOnlyTheGrantedMenusWithTheDecryptedSettings()
         {
+            // signin.txt grants to the launcher's component, BaseData, alone.
             Environment.SetEnvironmentVariable("SIGNIN_GRANT", "M050");
             Environment.SetEnvironmentVariable("SIGNIN_USERNAME", "alice");
             try
@@ -86,6 +87,8 @@ namespace Tests
                 typeof(DBDataClear).GetField("ClearMonth", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, 6);
                 Assert.True(TestEnv.Call<bool>(form, "DataBaseClear", list));
             }
+            // The waiting box hands on what the waited work threw.
+            Assert.Throws<InvalidOperationException>(() => new frmWaitingBox((o, a) => { throw new InvalidOperationException(); }));
             Assert.Single(Backups("SalesDB"));
             DateTime cutoff = DateTime.Now.AddMonths(-6);
             Assert.Equal(0, DeleteOlder("SalesDB", "Orders", "OrderDate", cutoff));

@@ -83,8 +83,8 @@ namespace FrmTemp
                                         oleper = new OperationLogModel();
                                         string fieldWordCode = GetWordCode(ctl.Name, dt.Columns[i].ColumnName);
                                         oleper.Field = string.IsNullOrEmpty(fieldWordCode) ? dgv.Columns[dt.Columns[i].ColumnName].HeaderText : fieldWordCode;//操作字段：为对应表格的列HeaderText
-                                        oleper.OldValve = isFloat(oldrw[i].ToString()) ? Convert.ToDecimal(oldrw[i].ToString()).ToString("0.#") : oldrw[i].ToString() != "" ? oldrw[i].ToString() : "0";
-                                        oleper.NewValue = isFloat(nrw[i].ToString()) ? Convert.ToDecimal(nrw[i].ToString()).ToString("0.#") : nrw[i].ToString() != "" ? nrw[i].ToString() : "0";
+                                        oleper.OldValve = isFloat(oldrw[i].ToString()) ? Convert.ToDecimal(oldrw[i].ToString()).ToString("0.############################") : oldrw[i].ToString() != "" ? oldrw[i].ToString() : "0";
+                                        oleper.NewValue = isFloat(nrw[i].ToString()) ? Convert.ToDecimal(nrw[i].ToString()).ToString("0.############################") : nrw[i].ToString() != "" ? nrw[i].ToString() : "0";
                                         listopear.Add(oleper);
                                     }
                                 }

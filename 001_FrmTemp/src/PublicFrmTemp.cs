@@ -138,7 +138,7 @@ namespace FrmTemp
                     {
                         case "ContextMenuStrip":
                             ContextMenuStrip cms = (ContextMenuStrip)fields[i].GetValue(FrmControl);
-                            foreach (ToolStripMenuItem tsi in cms.Items)
+                            foreach (ToolStripItem tsi in cms.Items)
                             {
                                 if (tsi.Tag != null && tsi.Tag.ToString().Trim() != "")
                                 {
@@ -263,7 +263,7 @@ namespace FrmTemp
                 {
                     case "ContextMenuStrip":
                         ContextMenuStrip cms = (ContextMenuStrip)fields[i].GetValue(FrmControl);
-                        foreach (ToolStripMenuItem tsi in cms.Items)
+                        foreach (ToolStripItem tsi in cms.Items)
                         {
                             dbValue = GetWordTextByFormControlName(FrmControl.Name, tsi.Name, language, listWordLangMapping, rhdb15);
                             if (!string.IsNullOrEmpty(dbValue))

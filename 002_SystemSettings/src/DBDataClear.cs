@@ -302,6 +302,7 @@ namespace SystemSettings
             catch (Exception ex)
             {
                 msg = ex.Message;
+                Log.GetIns().WriteErrorLog(ex, Log.LogType.ALL);
 
                 return false;
             }

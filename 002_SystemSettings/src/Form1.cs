@@ -53,7 +53,7 @@ namespace SystemSettings
                 }
 
                 //判断当前组件是否有没有授权菜单或者权限,有则隐藏和不可操作
-                roleList = menu.IMenu.IGetAuthByMenuNo("ComponentName");
+                roleList = menu.IMenu.IGetAuthByMenuNo(_systemConfig["ComponentName"]);
                 // With no menu or no roles the launcher closes.
                 if (roleList.Count <= 0)
                 {

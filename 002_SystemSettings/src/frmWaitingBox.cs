@@ -38,10 +38,11 @@ namespace SystemSettings
         public frmWaitingBox(EventHandler<EventArgs> method)
         {
             // Constructing the box shows it modally, so the constructor returns only once the
-            // method has finished and the box has closed.
+            // method has finished and the box has closed; what the method threw is thrown here.
             Initialize(method);
 
             this.ShowDialog();
+            _Method.EndInvoke(_AsyncResult);
         }
 
         /// <summary>

@@ -1,7 +1,8 @@
 // Stand-in for the host program's sign-in component, which can't be had here. It exports the
 // ComponentParts.IMenu contract for MEF and grants what signin.txt beside its DLL gives it
-// (Grant=codes separated by commas, UserName=, UserNo=); the environment variables SIGNIN_GRANT,
-// SIGNIN_USERNAME and SIGNIN_USERNO override it. An empty grant grants nothing.
+// (Grant=codes separated by commas, to the component Component= names; UserName=, UserNo=); the
+// environment variables SIGNIN_GRANT, SIGNIN_COMPONENT, SIGNIN_USERNAME and SIGNIN_USERNO override
+// it. An empty grant, or another component, gets nothing.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -33,6 +34,8 @@ namespace SignInStandIn
 
         public List<string> IGetAuthByMenuNo(string menuNo)
         {
+            if (menuNo != Setting("Component", "SIGNIN_COMPONENT"))
+                return new List<string>();
             return Setting("Grant", "SIGNIN_GRANT").Split(',').Select(s => s.Trim()).Where(s => s != "").ToList();
         }
 
