@@ -87,12 +87,12 @@ namespace Tests
                 typeof(DBDataClear).GetField("ClearMonth", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, 6);
                 Assert.True(TestEnv.Call<bool>(form, "DataBaseClear", list));
             }
-            // The waiting box hands on what the waited work threw.
-            Assert.Throws<InvalidOperationException>(() => new frmWaitingBox((o, a) => { throw new InvalidOperationException(); }));
             Assert.Single(Backups("SalesDB"));
             DateTime cutoff = DateTime.Now.AddMonths(-6);
             Assert.Equal(0, DeleteOlder("SalesDB", "Orders", "OrderDate", cutoff));
             Assert.True(DeleteOlder("SalesDB", "Orders", "OrderDate", cutoff.AddMonths(1)) > 0);
+            // The waiting box hands on what the waited work threw.
+            Assert.Throws<InvalidOperationException>(() => new frmWaitingBox((o, a) => { throw new InvalidOperationException(); }));
         }
 
         [Fact]
