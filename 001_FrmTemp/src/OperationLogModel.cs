@@ -5,8 +5,8 @@ namespace FrmTemp
 {
     public class OperationLogModel
     {
-        private string _OperatingPicture;
-        private string _OperationType;
+        private string _OperatingForm;
+        private string _OperatingType;
         private string _Operator;
         private string _OperatingObject;
         private string _Field;
@@ -19,8 +19,8 @@ namespace FrmTemp
         /// </summary>
         public string OperatingForm
         {
-            get { return _OperatingPicture; }
-            set { _OperatingPicture = value; }
+            get { return _OperatingForm; }
+            set { _OperatingForm = value; }
         }
 
         /// <summary>
@@ -30,11 +30,11 @@ namespace FrmTemp
         {
             get
             {
-                return _OperationType;
+                return _OperatingType;
             }
             set
             {
-                _OperationType = value;
+                _OperatingType = value;
             }
         }
 
