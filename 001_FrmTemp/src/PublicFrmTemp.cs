@@ -190,8 +190,7 @@ namespace FrmTemp
             string cName = string.Empty;
             string ctValue = string.Empty;
 
-            string formCtlName = string.Empty;
-            formCtlName = FrmControl.Name;
+            string formCtlName = FrmControl.Name;
 
             //窗体标题
             cName = ctl.Name;
@@ -203,23 +202,23 @@ namespace FrmTemp
             {
                 if (item.GetType() == typeof(Label))
                 {
-                    cName = ((Label)item).Name;
+                    cName = item.Name;
                     ctValue = GetWordTextByFormControlName(formCtlName, cName, language, listWordLangMapping, rhdb15);
                     if (!string.IsNullOrEmpty(ctValue))
                     {
                         ctValue = ctValue.Replace("\\r\\n", "\r\n");
-                        ((Label)item).Text = ctValue;
+                        item.Text = ctValue;
                     }
 
                 }
                 else if (item.GetType() == typeof(Button))
                 {
-                    cName = ((Button)item).Name;
+                    cName = item.Name;
                     ctValue = GetWordTextByFormControlName(formCtlName, cName, language, listWordLangMapping, rhdb15);
                     if (!string.IsNullOrEmpty(ctValue))
                     {
                         ctValue = ctValue.Replace("\\r\\n", "\r\n");
-                        ((Button)item).Text = ctValue;
+                        item.Text = ctValue;
                     }
                 }
                 else if (item.GetType() == typeof(DataGridView))
@@ -238,12 +237,12 @@ namespace FrmTemp
                 }
                 else if (item.GetType() == typeof(CheckBox))
                 {
-                    cName = ((CheckBox)item).Name;
+                    cName = item.Name;
                     ctValue = GetWordTextByFormControlName(formCtlName, cName, language, listWordLangMapping, rhdb15);
                     if (!string.IsNullOrEmpty(ctValue))
                     {
                         ctValue = ctValue.Replace("\\r\\n", "\r\n");
-                        ((CheckBox)item).Text = ctValue;
+                        item.Text = ctValue;
                     }
                 }
                 ChgLang(item, language, listWordLangMapping, rhdb15);
@@ -306,8 +305,7 @@ namespace FrmTemp
                     {
                         if (rhdb15 != null)
                         {
-                            string tmpValue = rhdb15.RedisDatabase.HashGet(language, wmm.WordCode);
-                            return tmpValue;
+                            return rhdb15.RedisDatabase.HashGet(language, wmm.WordCode);
                         }
                         else
                         {
