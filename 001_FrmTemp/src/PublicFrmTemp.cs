@@ -173,7 +173,7 @@ namespace FrmTemp
             try
             {
                 ChgLang(ctrl, language, listWordLangMapping, rhdb15);
-                ChgLang2(language, listWordLangMapping, rhdb15);
+                ChgStripLang(language, listWordLangMapping, rhdb15);
             }
             catch (Exception ex)
             {
@@ -249,9 +249,9 @@ namespace FrmTemp
             }
         }
         /// <summary>
-        /// 改变泛型大类语言翻译
+        /// 改变右键菜单及状态栏语言翻译
         /// </summary>
-        private void ChgLang2(string language, List<WordLangMappingModel> listWordLangMapping, RedisDatabaseEx rhdb15)
+        private void ChgStripLang(string language, List<WordLangMappingModel> listWordLangMapping, RedisDatabaseEx rhdb15)
         {
             FieldInfo[] fields = FrmControl.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic);
             string dbValue;
