@@ -65,10 +65,8 @@ namespace SystemSettings
                 _loginUser["UserName"] = menu.IMenu.IUserName;
                 _loginUser["UserNo"] = menu.IMenu.IUserNo;
 
-                System.Collections.IEnumerator enu = menuStrip1.Items.GetEnumerator();
-                while (enu.MoveNext())
+                foreach (ToolStripMenuItem o in menuStrip1.Items)
                 {
-                    ToolStripMenuItem o = (ToolStripMenuItem)enu.Current;
                     // Every strip item must be a ToolStripMenuItem with a Tag. An item shows only
                     // when a role equals its Tag, e.g. M050 for DBDataClear.
                     o.Visible = roleList.Where(w => w == o.Tag.ToString()).Count() > 0;
