@@ -25,11 +25,11 @@ namespace SystemSettings
         /// </summary>
         public DBDataClear()
         {
-            // Used by MEF and by the launcher. The caller's dictionaries are assigned, not copied,
-            // so both sides see any later change to them.
             InitializeComponent();
         }
 
+        // Used by MEF and by the launcher. The caller's dictionaries are assigned, not copied,
+        // so both sides see any later change to them.
         [ImportingConstructor]
         public DBDataClear([Import("SystemConfig")] Dictionary<string, string> systemConfig, [Import("LoginUser")] Dictionary<string, string> loginUser)
         {
