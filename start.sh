@@ -7,7 +7,7 @@ set -eu
 cd "$(dirname "$0")"
 export MONO_IOMAP=all SQL_DATA=${SQL_DATA:-/tmp/systemsettings-sql}
 dotnet build SystemSettings.slnx -nologo -v q
-out=002_SystemSettings/bin/Debug/net48
+out=SystemSettings/bin/Debug/net48
 cp stubs/signin/bin/Debug/net48/SignInStandIn.dll stubs/signin/signin.txt "$out/"
 redis-server --bind 127.0.0.1 --port 6379 --save '' --appendonly no >/dev/null &
 pids=$!
